@@ -47,7 +47,7 @@ namespace Selvivex.CrazyConcentration
 				_endThread = true;
 			}
 			_timeLeft = _countDownStartValue;
-			Invoke(_updateTimerHandler);
+			_updateTimerHandler(this, EventArgs.Empty);
 		}
 
 		public void ResumeThread()

@@ -168,7 +168,7 @@ namespace Selvivex.CrazyConcentration
 			// 
 			this._score.Font = new System.Drawing.Font("Times New Roman", 14F, System.Drawing.FontStyle.Regular);
 			this._score.Location = new System.Drawing.Point(176, 5);
-			this._score.Size = new System.Drawing.Size(64, 20);
+			this._score.Size = new System.Drawing.Size(64, 26);
 			this._score.Text = "0";
 			// 
 			// GamePage

@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+using MainForm = Selvivex.CrazyConcentration.CrazyConcentration;
+
+namespace Selvivex.CrazyConcentration.Tests
+{
+	public class GameTests : ProgramTest
+	{
+		private static ArrayList Tiles(GamePage gamePage)
+		{
+			ArrayList tiles = new ArrayList();
+			foreach (Control control in Field<CoveredPicture>(gamePage, "_coveredPicture").Controls)
+			{
+				tiles.Add(control);
+			}
+			return tiles;
+		}
+
+		private static Tile Twin(ArrayList tiles, Tile tile, bool samePicture)
+		{
+			foreach (Tile other in tiles)
+			{
+				if (other != tile && (other.Value == tile.Value) == samePicture)
+				{
+					return other;
+				}
+			}
+			return null;
+		}
+
+		private static void Tap(Tile tile)
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tile, new object[] { EventArgs.Empty });
+		}
+
+		private static string Score(GamePage gamePage)
+		{
+			return Field<Label>(gamePage, "_score").Text;
+		}
+
+		[Fact]
+		public void StartGameShowsACoveredBoardAndAFullClock()
+		{
+			GamePage gamePage = StartGame(StartProgram(), 0);
+
+			Assert.Equal("300000", Field<CountDownControl>(gamePage, "_countDownControl").Text);
+			Assert.Equal("0", Score(gamePage));
+			foreach (Tile tile in Tiles(gamePage))
+			{
+				Assert.Same(gamePage.GetImage(ImageCollection.Image.TileBack), tile.Image);
+			}
+		}
+
+		[Fact]
+		public void MatchingPairDisappearsAndMismatchIsCoveredAgain()
+		{
+			GamePage gamePage = StartGame(StartProgram(), -1);
+			ArrayList tiles = Tiles(gamePage);
+			Tile first = (Tile)tiles[0];
+			Tile match = Twin(tiles, first, true);
+
+			Tap(first);
+			Assert.Same(gamePage.GetImage(first.Value), first.Image);
+			Tap(match);
+
+			Assert.False(first.Visible);
+			Assert.False(match.Visible);
+			Assert.Equal("100", Score(gamePage));
+
+			tiles.Remove(first);
+			tiles.Remove(match);
+			first = (Tile)tiles[0];
+			Tile other = Twin(tiles, first, false);
+			Tap(first);
+			Tap(other);
+
+			Assert.True(first.Visible);
+			Assert.Same(gamePage.GetImage(ImageCollection.Image.TileBack), first.Image);
+			Assert.Same(gamePage.GetImage(ImageCollection.Image.TileBack), other.Image);
+			Assert.Equal("90", Score(gamePage));
+		}
+
+		[Fact]
+		public void ClearingTheBoardEndsTheGame()
+		{
+			GamePage gamePage = StartGame(StartProgram(), -1);
+			ArrayList tiles = Tiles(gamePage);
+
+			while (tiles.Count > 0)
+			{
+				Assert.False(gamePage.GameDone);
+				Tile first = (Tile)tiles[0];
+				Tile match = Twin(tiles, first, true);
+				tiles.Remove(first);
+				tiles.Remove(match);
+				Tap(first);
+				Tap(match);
+			}
+
+			Assert.True(gamePage.GameDone);
+			Assert.Equal("600", Score(gamePage));
+		}
+
+		[Fact]
+		public void BoardSizeFollowsDifficultyWithEveryPictureTwice()
+		{
+			MainForm form = StartProgram();
+			int[] difficulties = { -1, 0, 1 };
+			int[] sizes = { 12, 30, 56 };
+
+			for (int i = 0; i < difficulties.Length; i++)
+			{
+				ArrayList tiles = Tiles(StartGame(form, difficulties[i]));
+				Hashtable counts = new Hashtable();
+				foreach (Tile tile in tiles)
+				{
+					counts[tile.Value] = (counts.Contains(tile.Value) ? (int)counts[tile.Value] : 0) + 1;
+				}
+				Assert.Equal(sizes[i], tiles.Count);
+				Assert.Equal(sizes[i] / 2, counts.Count);
+				foreach (int count in counts.Values)
+				{
+					Assert.Equal(2, count);
+				}
+			}
+		}
+
+		[Fact]
+		public void TimeBonusIsFullAboveTheMarkAndProportionalBelow()
+		{
+			GamePage gamePage = StartGame(StartProgram(), 0);
+			MethodInfo getTimeBonus = typeof(GamePage).GetMethod("GetTimeBonus", BindingFlags.NonPublic | BindingFlags.Instance);
+
+			Assert.Equal(500, getTimeBonus.Invoke(gamePage, new object[] { 300000 }));
+			Assert.Equal(500, getTimeBonus.Invoke(gamePage, new object[] { 285000 }));
+			Assert.Equal(250, getTimeBonus.Invoke(gamePage, new object[] { 142500 }));
+			Assert.Equal(0, getTimeBonus.Invoke(gamePage, new object[] { 0 }));
+		}
+	}
+}
