@@ -43,7 +43,7 @@ namespace Selvivex.CrazyConcentration
 			_titleFont = new Font(FontFamily.GenericSansSerif, 14f, FontStyle.Bold);
 			_scoresFont = new Font(FontFamily.GenericSerif, 10f, FontStyle.Regular);
 			_brush = new SolidBrush(this.ForeColor);
-			string appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+			string appPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			_highScore = 0;
 			_lowHighScore = 0;
 
