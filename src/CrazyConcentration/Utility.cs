@@ -51,7 +51,7 @@ namespace Selvivex.CrazyConcentration
 
             // Get this as a .NET datetime.
             DateTime curUTC = DateTime.UtcNow;
-            DateTime expireUTC = DateTime.FromFileTime(trialInfo);
+            DateTime expireUTC = DateTime.FromFileTimeUtc(trialInfo);
             
             // Use the seconds field to see if it's ours (64 bits is too much for the registry sometimes).
             if(expireUTC.Second == 1 &&  // this means it's ours since we force it to 1.
