@@ -105,6 +105,20 @@ namespace Selvivex.CrazyConcentration.Tests
 		}
 
 		[Fact]
+		public void NewGameAfterAnAbandonedOneStartsWithNoTileOpen()
+		{
+			MainForm form = StartProgram();
+			Tap((Tile)Tiles(StartGame(form, -1))[0]);
+
+			GamePage gamePage = StartGame(form, -1);
+			Tile tile = (Tile)Tiles(gamePage)[0];
+			Tap(tile);
+
+			Assert.Same(gamePage.GetImage(tile.Value), tile.Image);
+			Assert.Equal("0", Score(gamePage));
+		}
+
+		[Fact]
 		public void BoardSizeFollowsDifficultyWithEveryPictureTwice()
 		{
 			MainForm form = StartProgram();

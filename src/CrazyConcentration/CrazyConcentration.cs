@@ -262,6 +262,7 @@ namespace Selvivex.CrazyConcentration
 			if(_registered || Utility.IsWithinTrialPeriod())
 			{
 				_gamePage.StartGame(_difficulty);
+				Hide();
 				_gamePage.Show();
 			}
 			else

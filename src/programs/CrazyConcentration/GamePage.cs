@@ -68,6 +68,7 @@ namespace Selvivex.CrazyConcentration
 			_needToShowHighScore = false;
 			_totalScore = 0;
 			_countDownStarted = false;
+			_tile1 = null;
 			_score.Text = "0";
 
 			timerLabel.Show();
@@ -204,6 +205,7 @@ namespace Selvivex.CrazyConcentration
 				if (this.GameDone || (DialogResult.Yes == MessageBox.Show("Are you sure you want to abandon the current game?", "Abandon game?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2)))
 				{
 					// return to the startup page
+					_countDownControl.EndThread();
 					_startupPage.BringToFront();
 					this.Hide();
 					_startupPage.Show();
