@@ -36,6 +36,19 @@ namespace Selvivex.CrazyConcentration.Tests
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tile, new object[] { EventArgs.Empty });
 		}
 
+		/// <summary>
+		/// Taps the first tile left and its twin, and takes both from the list.
+		/// </summary>
+		private static void TapMatchingPair(ArrayList tiles)
+		{
+			Tile first = (Tile)tiles[0];
+			Tile match = Twin(tiles, first, true);
+			tiles.Remove(first);
+			tiles.Remove(match);
+			Tap(first);
+			Tap(match);
+		}
+
 		private static string Score(GamePage gamePage)
 		{
 			return Field<Label>(gamePage, "_score").Text;
@@ -92,12 +105,7 @@ namespace Selvivex.CrazyConcentration.Tests
 			while (tiles.Count > 0)
 			{
 				Assert.False(gamePage.GameDone);
-				Tile first = (Tile)tiles[0];
-				Tile match = Twin(tiles, first, true);
-				tiles.Remove(first);
-				tiles.Remove(match);
-				Tap(first);
-				Tap(match);
+				TapMatchingPair(tiles);
 			}
 
 			Assert.True(gamePage.GameDone);
@@ -116,6 +124,27 @@ namespace Selvivex.CrazyConcentration.Tests
 
 			Assert.Same(gamePage.GetImage(tile.Value), tile.Image);
 			Assert.Equal("0", Score(gamePage));
+		}
+
+		[Fact]
+		public void ExitAfterAFinishedGameDisposesEveryWindow()
+		{
+			MainForm form = StartProgram();
+			GamePage gamePage = StartGame(form, -1);
+			ArrayList tiles = Tiles(gamePage);
+			while (tiles.Count > 0)
+			{
+				TapMatchingPair(tiles);
+			}
+			// left as a player leaves it: the clock stopped, the score's message answered, the page hidden
+			EndCountDown(gamePage);
+			typeof(GamePage).GetField("_needToShowHighScore", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gamePage, false);
+			gamePage.Hide();
+
+			Click(form, "_exitMenuItem");
+
+			Assert.True(form.IsDisposed);
+			Assert.True(gamePage.IsDisposed);
 		}
 
 		[Fact]

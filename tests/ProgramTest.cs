@@ -72,6 +72,20 @@ namespace Selvivex.CrazyConcentration.Tests
 			Field<MenuItem>(form, menuItemName).PerformClick();
 		}
 
+		/// <summary>
+		/// Lets the countdown's thread see its end: it waits on the window's messages.
+		/// </summary>
+		protected static void EndCountDown(GamePage gamePage)
+		{
+			CountDownControl countDown = Field<CountDownControl>(gamePage, "_countDownControl");
+			countDown.EndThread();
+			for (int i = 0; i < 50 && Field<bool>(countDown, "_threadStarted"); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+		}
+
 		protected static int GetInt(string valueName)
 		{
 			return Registry.GetInt(Registry.RootKey.LocalMachine, Constants.RegInfo.RegistryPath, valueName);
@@ -83,14 +97,7 @@ namespace Selvivex.CrazyConcentration.Tests
 			{
 				if (form is GamePage)
 				{
-					// Let the countdown's thread see its end: it waits on the window's messages.
-					CountDownControl countDown = Field<CountDownControl>(form, "_countDownControl");
-					countDown.EndThread();
-					for (int i = 0; i < 50 && Field<bool>(countDown, "_threadStarted"); i++)
-					{
-						Application.DoEvents();
-						Thread.Sleep(20);
-					}
+					EndCountDown((GamePage)form);
 				}
 				form.Dispose();
 			}

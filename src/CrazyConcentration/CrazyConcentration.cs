@@ -218,6 +218,7 @@ namespace Selvivex.CrazyConcentration
 
 		private void _exitMenuItem_Click(object sender, System.EventArgs e)
 		{
+			_gamePage.Dispose();
 			Application.Exit();
 		}
 
@@ -238,6 +239,7 @@ namespace Selvivex.CrazyConcentration
 			{
 				MessageBox.Show("The specified registration code is invalid.", "Invalid Registration Code");
 			}
+			registerDialog.Dispose();
 		}
 
 		private void _instructionsMenuItem_Click(object sender, System.EventArgs e)

@@ -349,6 +349,7 @@ namespace Selvivex.CrazyConcentration
 				dlg.ShowDialog();
 
 				_highScoreControl.AddNewHighScore(dlg.Name, finalScore);
+				dlg.Dispose();
 			}
 			else
 			{
