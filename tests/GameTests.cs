@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using MainForm = Selvivex.CrazyConcentration.CrazyConcentration;
@@ -124,6 +125,13 @@ namespace Selvivex.CrazyConcentration.Tests
 
 			Assert.Same(gamePage.GetImage(tile.Value), tile.Image);
 			Assert.Equal("0", Score(gamePage));
+
+			// the new game's clock runs
+			CountDownControl countDown = Field<CountDownControl>(gamePage, "_countDownControl");
+			Wait(300);
+			int timeLeft = countDown.TimeLeft;
+			Wait(300);
+			Assert.True(countDown.TimeLeft < timeLeft);
 		}
 
 		[Fact]
@@ -145,6 +153,13 @@ namespace Selvivex.CrazyConcentration.Tests
 
 			Assert.True(form.IsDisposed);
 			Assert.True(gamePage.IsDisposed);
+
+			// with the clock still running, the window waits for its thread to end
+			form = StartProgram();
+			gamePage = StartGame(form, -1);
+			Tap((Tile)Tiles(gamePage)[0]);
+			Click(form, "_exitMenuItem");
+			Assert.False(Field<Thread>(Field<CountDownControl>(gamePage, "_countDownControl"), "_countDownThread").IsAlive);
 		}
 
 		[Fact]

@@ -86,6 +86,18 @@ namespace Selvivex.CrazyConcentration.Tests
 			}
 		}
 
+		/// <summary>
+		/// Handles the window's messages for about the given time.
+		/// </summary>
+		protected static void Wait(int milliseconds)
+		{
+			for (int i = 0; i < milliseconds / 20; i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(20);
+			}
+		}
+
 		protected static int GetInt(string valueName)
 		{
 			return Registry.GetInt(Registry.RootKey.LocalMachine, Constants.RegInfo.RegistryPath, valueName);

@@ -45,6 +45,10 @@ namespace Selvivex.CrazyConcentration
 			if(_threadStarted)
 			{
 				_endThread = true;
+				while(_threadStarted)
+				{
+					Application.DoEvents();
+				}
 			}
 			_timeLeft = _countDownStartValue;
 			_updateTimerHandler(this, EventArgs.Empty);
@@ -124,6 +128,10 @@ namespace Selvivex.CrazyConcentration
 		protected override void Dispose(bool disposing)
 		{
 			_endThread = true;
+			while(_threadStarted)
+			{
+				Application.DoEvents();
+			}
 			base.Dispose(disposing);
 		}
 
