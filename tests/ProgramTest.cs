@@ -107,10 +107,6 @@ namespace Selvivex.CrazyConcentration.Tests
 		{
 			foreach (Form form in _forms)
 			{
-				if (form is GamePage)
-				{
-					EndCountDown((GamePage)form);
-				}
 				form.Dispose();
 			}
 			if (Directory.Exists(_registryFolder))
