@@ -73,16 +73,16 @@ namespace Selvivex.CrazyConcentration
 			switch(difficulty)
 			{
 				case -1: // Easy
-					_numRows = 4;
-					_numColumns = 3;
+					_numRows = Constants.GameInfo.EasyNumRows;
+					_numColumns = Constants.GameInfo.EasyNumColumns;
 					break;
 				case 0: // Medium
-					_numRows = 6;
-					_numColumns = 5;
+					_numRows = Constants.GameInfo.MediumNumRows;
+					_numColumns = Constants.GameInfo.MediumNumColumns;
 					break;
 				case 1: // Hard
-					_numRows = 8;
-					_numColumns = 7;
+					_numRows = Constants.GameInfo.HardNumRows;
+					_numColumns = Constants.GameInfo.HardNumColumns;
 					break;
 				default:
 					_numRows = 5;

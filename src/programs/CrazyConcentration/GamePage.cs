@@ -46,7 +46,7 @@ namespace Selvivex.CrazyConcentration
 			_mediumHighScoreControl = mediumHighScoreControl;
 			_difficultHighScoreControl = difficultHighScoreControl;
 
-			_countDownControl = new CountDownControl(5 * 60 * 1000, _startupPage);
+			_countDownControl = new CountDownControl(Constants.GameInfo.InitialTimerValue, _startupPage);
 			_countDownControl.Location = new Point(45, 8);
 			_countDownControl.Size = new  Size(46, 16);
 			_countDownControl.Show();
@@ -54,7 +54,7 @@ namespace Selvivex.CrazyConcentration
 
 			_coveredPicture = new CoveredPicture(this, _imageCollection, ImageCollection.Image.TileBack);
 			_coveredPicture.Location = new System.Drawing.Point(8, 35);
-			_coveredPicture.Size = new System.Drawing.Size(224, 256);
+			_coveredPicture.Size = new System.Drawing.Size(Constants.GameInfo.PictureWidth, Constants.GameInfo.PictureHeight);
 
 			this.MinimizeBox = false;
 			this.BackColor = Color.DarkKhaki;
@@ -75,7 +75,7 @@ namespace Selvivex.CrazyConcentration
 			_countDownControl.Show();
 
 			_coveredPicture.Location = new System.Drawing.Point(8, 35);
-			_coveredPicture.Size = new System.Drawing.Size(224, 256);
+			_coveredPicture.Size = new System.Drawing.Size(Constants.GameInfo.PictureWidth, Constants.GameInfo.PictureHeight);
 
 			_countDownControl.Reset(difficulty);
 			_coveredPicture.Reset(difficulty);
@@ -117,7 +117,7 @@ namespace Selvivex.CrazyConcentration
 
 		protected int GetTimeBonus(int timeLeft)
 		{
-			return Math.Min(500, 500 * (timeLeft * 100 / 285000) / 100);
+			return Math.Min(Constants.GameInfo.MaxTimeBonus, Constants.GameInfo.MaxTimeBonus * (timeLeft * 100 / 285000) / 100);
 		}
 
 		public void UpdateTimer()
@@ -267,7 +267,7 @@ namespace Selvivex.CrazyConcentration
 					_tile1.Hide();
 					_tile2.Hide();
 					_numCoveredTiles -= 2;
-					_totalScore += 100;
+					_totalScore += Constants.GameInfo.HitAmount;
 					_score.Text = _totalScore.ToString(CultureInfo.InvariantCulture);
 				}
 				else
@@ -275,7 +275,7 @@ namespace Selvivex.CrazyConcentration
 					Utility.PlaySound(_soundCollection.GetSound(SoundCollection.Sound.Close));
 					_tile1.Cover();
 					_tile2.Cover();
-					_totalScore -= 10;
+					_totalScore -= Constants.GameInfo.MissAmount;
 					_score.Text = _totalScore.ToString(CultureInfo.InvariantCulture);
 				}
 
