@@ -16,7 +16,6 @@ namespace Selvivex.CrazyConcentration
 	{
 		public const int MaxHighScores = 5;
 		public const int MaxHightScoreNameLength = 10;
-		private const string XmlNameSpace = "http://www.selvivex.com/CrazyConcentration";
 		private string _highScoreFileName;
 		private string _backupHighScoreFileName;
 		private string _highScoreFileNamePath;
@@ -125,14 +124,14 @@ namespace Selvivex.CrazyConcentration
 			if (_highScoresDoc.DocumentElement != null)
 			{
 				// Find <highScore> tags
-				XmlNodeList nodeList = _highScoresDoc.DocumentElement.GetElementsByTagName("HighScore", XmlNameSpace);
+				XmlNodeList nodeList = _highScoresDoc.DocumentElement.GetElementsByTagName(Constants.Xml.HighScoreNode, Constants.Xml.Namespace);
 
 				if (nodeList != null)
 				{
 					// First, save off this initial set of values to the _highScoreArray
 					foreach (XmlNode node in nodeList)
 					{
-						_highScoreArray.Add(new HighScoreArrayEntry(node.Attributes["Name"].Value, Int32.Parse(node.Attributes["Score"].Value, CultureInfo.InvariantCulture)));
+						_highScoreArray.Add(new HighScoreArrayEntry(node.Attributes[Constants.Xml.NameAttr].Value, Int32.Parse(node.Attributes[Constants.Xml.ScoreAttr].Value, CultureInfo.InvariantCulture)));
 					}
 
 					// Sort the list
@@ -172,15 +171,15 @@ namespace Selvivex.CrazyConcentration
 
 			try
 			{
-				writer.WriteStartElement("HighScores", XmlNameSpace);
+				writer.WriteStartElement(Constants.Xml.HighScoresNode, Constants.Xml.Namespace);
 
 				if (_highScoreArray != null)
 				{
 					foreach (HighScoreArrayEntry entry in _highScoreArray)
 					{
-						writer.WriteStartElement("HighScore", XmlNameSpace);
-						writer.WriteAttributeString("Name", entry.Name);
-						writer.WriteAttributeString("Score", entry.Score.ToString(CultureInfo.InvariantCulture));
+						writer.WriteStartElement(Constants.Xml.HighScoreNode, Constants.Xml.Namespace);
+						writer.WriteAttributeString(Constants.Xml.NameAttr, entry.Name);
+						writer.WriteAttributeString(Constants.Xml.ScoreAttr, entry.Score.ToString(CultureInfo.InvariantCulture));
 						writer.WriteEndElement();
 					}
 				}
