@@ -83,7 +83,7 @@ namespace Selvivex.CrazyConcentration
 			SetHighScoreControl(difficulty);
 
 			// center aligns the picture
-			_coveredPicture.Location = new System.Drawing.Point(((int)this.Width-_coveredPicture.GetWidth())/2, 35);
+			_coveredPicture.Location = new System.Drawing.Point((this.Width-_coveredPicture.GetWidth())/2, 35);
 			_coveredPicture.Size = new System.Drawing.Size(_coveredPicture.GetWidth(), _coveredPicture.GetHeight());
 		}
 
@@ -344,7 +344,7 @@ namespace Selvivex.CrazyConcentration
 				}
 
 				NameDialog dlg = new NameDialog();
-				dlg.Message = message.ToString();
+				dlg.Message = message;
 				dlg.Text = title;
 				dlg.ShowDialog();
 
