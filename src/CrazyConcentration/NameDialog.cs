@@ -64,7 +64,7 @@ namespace Selvivex.CrazyConcentration
             // _nameTextBox
             // 
             this._nameTextBox.Location = new System.Drawing.Point(32, 128);
-            this._nameTextBox.MaxLength = 10;
+            this._nameTextBox.MaxLength = HighScoreControl.MaxHighScoreNameLength;
             this._nameTextBox.Text = DefaultName;
             this._nameTextBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this._nameTextBox_KeyDown);
             this._nameTextBox.GotFocus += new System.EventHandler(this._nameTextBox_GotFocus);

@@ -15,7 +15,7 @@ namespace Selvivex.CrazyConcentration
 	public class HighScoreControl : System.Windows.Forms.Panel
 	{
 		public const int MaxHighScores = 5;
-		public const int MaxHightScoreNameLength = 10;
+		public const int MaxHighScoreNameLength = 10;
 		private string _highScoreFileName;
 		private string _backupHighScoreFileName;
 		private string _highScoreFileNamePath;
