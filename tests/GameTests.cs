@@ -144,8 +144,8 @@ namespace Selvivex.CrazyConcentration.Tests
 			{
 				TapMatchingPair(tiles);
 			}
-			// left as a player leaves it: the clock stopped, the score's message answered, the page hidden
-			EndCountDown(gamePage);
+			// left as a player leaves it: the score's message answered, the page hidden
+			Wait(300);
 			typeof(GamePage).GetField("_needToShowHighScore", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(gamePage, false);
 			gamePage.Hide();
 

@@ -73,20 +73,6 @@ namespace Selvivex.CrazyConcentration.Tests
 		}
 
 		/// <summary>
-		/// Lets the countdown's thread see its end: it waits on the window's messages.
-		/// </summary>
-		protected static void EndCountDown(GamePage gamePage)
-		{
-			CountDownControl countDown = Field<CountDownControl>(gamePage, "_countDownControl");
-			countDown.EndThread();
-			for (int i = 0; i < 50 && Field<bool>(countDown, "_threadStarted"); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-		}
-
-		/// <summary>
 		/// Handles the window's messages for about the given time.
 		/// </summary>
 		protected static void Wait(int milliseconds)
